@@ -146,6 +146,15 @@ public class AIAgent : MonoBehaviour
         {
             Initialize();
         }
+
+        // Once the lock has run its duration, the interrupting state ends and the agent returns to
+        // its default state.
+        if(m_Locked && Time.time > m_LockStart + m_LockDuration)
+        {
+            m_Locked = false;
+            m_InterruptingState.DeactivateState();
+            ResetStates();
+        }
     }
 
     /// <summary>

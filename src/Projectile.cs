@@ -75,6 +75,23 @@ public class Projectile : MonoBehaviour
 
     void FixedUpdate()
     {
+        m_SqrDistFromSpawnPoint = (transform.position - m_SpawnPoint).sqrMagnitude;
+        m_Ratio = m_SqrDistFromSpawnPoint / m_SqrMaxDistance;
+
+        // A lobbed shot rises on its thrust, which gravity wears down, and lands when its height
+        // drops below 0.
+        if (m_Lob)
+        {
+            m_UpwardsThrust -= m_FallSpeed * Time.fixedDeltaTime;
+            m_Height += m_UpwardsThrust * Time.fixedDeltaTime;
+            Vector3 visualPosition = m_VisualObject.transform.localPosition;
+            m_VisualObject.transform.localPosition = new Vector3(visualPosition.x, m_Height, visualPosition.z);
+        }
+
+        if (m_Ratio >= 1 || (m_Lob && m_Height < 0))
+        {
+            Despawn();
+        }
     }
 
     private void OnTriggerEnter2D(Collider2D other)
