@@ -22,9 +22,14 @@ static class Host
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "arena-tests", Guid.NewGuid().ToString());
         UnityEngine.Random.InitState(7);
         Time.timeScale = 1;
+        Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2);
         foreach (var input in new[] { "Horizontal", "Vertical", "RHorizontal", "RVertical", "LeftTrigger" })
         {
             Input.SetAxis(input, 0);
+        }
+        foreach (var held in new[] { "Fire1", "Teleport", "JoystickSwitch", "MouseSwitch", "Escape", "UpArrow", "DownArrow", "mouse0" })
+        {
+            Input.SetHeld(held, false);
         }
         Run("scene " + scene);
     }
