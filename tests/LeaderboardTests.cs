@@ -62,12 +62,7 @@ public class LeaderboardTests
         using var service = NewService();
         s_Http.GetStringAsync(service.BaseUrl + "/lb/version-private/add/1_0_0/100").Wait();
         Host.Load("Menu", service.BaseUrl);
-        // The answer comes within milliseconds on loopback; half a second of frames waits it out.
-        for (int i = 0; i < 30; i++)
-        {
-            Engine.Step(1f / 60);
-            System.Threading.Thread.Sleep(15);
-        }
+        Host.Run("wait 0.5");
         Assert.False(Host.Get("Update").activeSelf);
     }
 

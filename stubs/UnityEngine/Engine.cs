@@ -18,12 +18,18 @@ namespace UnityEngine
         static List<Component> s_Deferred;
         static float s_FixedTime;
 
-        /// <summary>Runs frames of 1/60 s for the given seconds.</summary>
+        /// <summary>Runs frames of 1/60 s for the given seconds, kept to real time as a player's are.</summary>
         public static void Run(float seconds)
         {
-            for (int i = 0; i < Math.Round(seconds * 60); i++)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int frame = 1; frame <= Math.Round(seconds * 60); frame++)
             {
                 Step(1f / 60);
+                int ahead = (int)(frame * 1000 / 60.0 - clock.ElapsedMilliseconds);
+                if (ahead > 0)
+                {
+                    System.Threading.Thread.Sleep(ahead);
+                }
             }
         }
 
