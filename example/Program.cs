@@ -17,7 +17,14 @@ public static class Program
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
-            Console.WriteLine(Run(line));
+            try
+            {
+                Console.WriteLine(Run(line));
+            }
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is NullReferenceException)
+            {
+                Console.WriteLine("cannot run \"" + line + "\" here: " + e.Message);
+            }
         }
         Console.WriteLine("quit");
     }
@@ -38,7 +45,10 @@ public static class Program
         switch (words[0])
         {
             case "scene":
-                SceneManager.LoadSceneAsync(arg);
+                if (SceneManager.LoadSceneAsync(arg) == null)
+                {
+                    return "no scene " + arg;
+                }
                 Engine.Step(1f / 60);
                 return "loaded " + arg;
             case "axis":

@@ -390,6 +390,11 @@ namespace UnityEngine.SceneManagement
         /// <summary>Loads the scene at the end of the frame.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
+            if (!s_Builders.ContainsKey(sceneName))
+            {
+                Console.Error.WriteLine("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+                return null;
+            }
             Engine.s_PendingScene = sceneName;
             return new AsyncOperation { m_IsDone = () => Engine.s_PendingScene != sceneName };
         }

@@ -201,8 +201,6 @@ namespace UnityEngine
         public float r, g, b, a;
 
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public struct LayerMask
@@ -215,7 +213,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Escape,
         UpArrow,
         DownArrow
