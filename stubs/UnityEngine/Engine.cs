@@ -220,14 +220,17 @@ namespace UnityEngine
             root.name = original.name + "(Clone)";
             root.transform.localPosition = position;
             root.transform.localRotation = rotation;
-            if (root.activeInHierarchy)
-            {
-                foreach (var t in root.transform.Hierarchy().Where(t => t.gameObject.activeInHierarchy).ToList())
-                {
-                    t.gameObject.m_Components.ForEach(Activate);
-                }
-            }
+            ActivateHierarchy(root.transform);
             return root;
+        }
+
+        /// <summary>Activates the components of every object under root that is active in the hierarchy.</summary>
+        internal static void ActivateHierarchy(Transform root)
+        {
+            foreach (var component in root.Hierarchy().Where(t => t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.m_Components).ToList())
+            {
+                Activate(component);
+            }
         }
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)

@@ -186,13 +186,14 @@ namespace UnityEngine
                 body.Integrate(Time.fixedDeltaTime);
             }
             var colliders = Colliders(~0);
+            var bodied = colliders.Select(c => c.Body != null).ToArray();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if ((a.isTrigger || b.isTrigger) && (a.Body != null || b.Body != null) && Overlap(a.Centre, a.Extents, b))
+                    if ((a.isTrigger || b.isTrigger) && (bodied[i] || bodied[j]) && Overlap(a.Centre, a.Extents, b))
                     {
                         touching.Add((a, b));
                         if (!s_Touching.Contains((a, b)))
