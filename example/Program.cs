@@ -49,6 +49,8 @@ public static class Program
                 {
                     return "no scene " + arg;
                 }
+                // The load ends the frame; the scene's first frame runs before a player can type.
+                Engine.Step(1f / 60);
                 Engine.Step(1f / 60);
                 return "loaded " + arg;
             case "axis":
@@ -64,6 +66,7 @@ public static class Program
                 Input.SetHeld(key, true);
                 Engine.Step(1f / 60);
                 Input.SetHeld(key, false);
+                Engine.Step(1f / 60);
                 return words[0] == "click" ? "clicked" : "pressed " + arg;
             case "mouse":
                 Input.mousePosition = new Vector3(Number(args[0]), Number(args[1]));
@@ -78,6 +81,11 @@ public static class Program
                 }
                 button.Press();
                 Engine.Step(1f / 60);
+                if (!button.Shown)
+                {
+                    // The button went with its scene: the new one runs its first frame.
+                    Engine.Step(1f / 60);
+                }
                 return "pressed button " + arg;
             case "name":
                 GameManager.instance.HighScore.SetUsername(arg);
@@ -88,6 +96,8 @@ public static class Program
                 return "unknown command: " + line;
         }
     }
+
+    static readonly string[] Popups = { "Score Popup", "Achievement Counter", "Achievement Cancel", "Achievement Popup", "New High Score" };
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
@@ -112,11 +122,16 @@ public static class Program
                 var board = Scenes.Shown["Leaderboard Panel"].GetComponent<Leaderboard>();
                 var rows = Enumerable.Range(0, board.Length).Where(i => board.PositionTexts[i].text != string.Empty)
                     .Select(i => $"{board.PositionTexts[i].text}. {board.UsernameTexts[i].text} {board.ScoreTexts[i].text}");
+                // Each live popup's texts, on it or on its children: points, message and count, or notice.
+                var texts = Object.FindObjectsOfType<Text>();
+                var popups = Object.FindObjectsOfType<Transform>().Where(t => Popups.Any(p => t.gameObject.name == p + "(Clone)"))
+                    .Select(p => string.Join(" ", texts.Where(x => (x.transform == p || x.transform.parent == p) && x.text != string.Empty).Select(x => x.text)));
                 return head +
                     $"\nplayer at {player.transform.position}, {(player.GetComponent<PlayerHealth>().Dead ? "dead" : "alive")}" +
                     $"\nscore {Text("Score Text")}, multiplier {Text("Multiplier Text")}, combo \"{Text("Combo Text")}\", {Text("High Score Text")}" +
                     $"\nammo icons {Enumerable.Range(0, 4).Count(i => Scenes.Shown["Ammo Icon " + i].activeSelf)}, " +
-                    $"enemies {Object.FindObjectsOfType<EnemyHealth>().Length}, popups {Object.FindObjectsOfType<ScorePopup>().Length + Object.FindObjectsOfType<AchievementCounter>().Length}" +
+                    $"enemies {Object.FindObjectsOfType<EnemyHealth>().Length}" +
+                    $"\npopups: {string.Join(" | ", popups)}" +
                     $"\npause menu {Shown("Pause Menu")}, restart button {Shown("Restart")}, leaderboard button {Shown("Leaderboard")}, leaderboard {Shown("Leaderboard Panel")}" +
                     $"\ncursor {Cursor.lockState}, music \"{audio.clip?.name}\" pitch {audio.pitch:F2}, hi-pass cutoff {music.GetComponent<AudioHighPassFilter>().cutoffFrequency:F0}" +
                     $"\nleaderboard: {string.Join(" | ", rows)}";

@@ -48,7 +48,9 @@ public class JobTests
         Engine.Step(0.02f);
         Assert.InRange(target.position.x, 4.8f, 5.2f);
         // A shot pulls it back toward the player by the gun's kickback, for one step.
-        Host.Run("press Fire1");
+        Host.Run("hold Fire1");
+        Engine.Step(0.02f);
+        Host.Run("release Fire1");
         Engine.Step(0.02f);
         float pulled = target.position.magnitude;
         Engine.Step(0.02f);
@@ -133,7 +135,7 @@ public class JobTests
         Assert.Empty(Host.Clones("Enemy"));
         Assert.Equal(4, Shown("Ammo Icon ", 4));
         Assert.Equal(5, Host.Clones("Blink").Length);
-        Assert.Contains(Host.Clones("Score Popup"), p => p.GetComponent<Text>().text == "3x");
+        Assert.Contains("popups: 450 | 990 | 1080 | 3x | Trampled! 3", Host.Run("show"));
         // Each kill is worth 100 x 45 / 10; multiplier and combo grow: 450 + 990 + 1080.
         Assert.Equal("2520", Text("Score Text"));
         Host.Run("wait 0.02");
@@ -200,10 +202,11 @@ public class JobTests
     }
 
     [Fact]
-    public void DeathSlowsTimeToAStopAndEndsInGameOver()
+    public void DeathSlowsTimeToAStopEndsInGameOverAndKeepsTheHighScore()
     {
-        Host.Load("Game");
-        Host.Run("wait 0.1");
+        Host.Load("Menu");
+        Host.Run("ui Play");
+        Host.Run("name ann");
         GameManager.instance.ScoreScript.AddScore(300, 0, Vector3.zero);
         Host.Get<PlayerHealth>("Player").ChangeHealth(-1, new Vector2(0, 1));
         Assert.False(Host.Get<CapsuleCollider2D>("Player").enabled);
@@ -229,6 +232,12 @@ public class JobTests
         Host.Run("ui Restart");
         Assert.Equal(1, Time.timeScale);
         Assert.False(Host.Get<PlayerHealth>("Player").Dead);
+        // The player comes back over the same save folder and types the name at once.
+        Host.Run("scene Menu");
+        Host.Run("ui Play");
+        Assert.Equal("ann", GameManager.instance.HighScore.UserName);
+        Host.Run("name ann");
+        Assert.Contains("HS: 300", Host.Run("show"));
     }
 
     [Fact]
@@ -239,6 +248,10 @@ public class JobTests
         Host.Run("press Escape");
         Assert.Equal(0, Time.timeScale);
         Assert.True(Host.Get("Pause Menu").activeSelf);
+        Host.Run("press Escape");
+        Assert.Equal(1, Time.timeScale);
+        Assert.False(Host.Get("Pause Menu").activeSelf);
+        Host.Run("press Escape");
         Host.Run("ui Resume");
         Assert.Equal(1, Time.timeScale);
         Assert.False(Host.Get("Pause Menu").activeSelf);

@@ -112,7 +112,7 @@ public class RuleTests
         {
             new BinaryFormatter().Serialize(file, data);
         }
-        Host.Run("wait 0.1");
+        Host.Run("scene Game");
         Assert.Equal("HS: 42", Host.Get<UnityEngine.UI.Text>("High Score Text").text);
         Assert.Equal(7UL, GameManager.instance.HighScore.UserID);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "playerInfo2.dat")));
