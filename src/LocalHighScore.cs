@@ -143,11 +143,12 @@ public class LocalHighScore : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
-            FileStream file = File.Open(Application.persistentDataPath + "/playerInfo2.dat", FileMode.Open);
-
-            // Throws if the file holds another type or is damaged. Nothing here catches it.
-            Data2 data = (Data2) bf.Deserialize(file);
-            file.Close();
+            Data2 data;
+            // Throws if the file holds another type or is damaged; the file is closed either way.
+            using (FileStream file = File.Open(Application.persistentDataPath + "/playerInfo2.dat", FileMode.Open))
+            {
+                data = (Data2) bf.Deserialize(file);
+            }
 
             print(data.score);
             print(data.username);
@@ -163,10 +164,11 @@ public class LocalHighScore : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
-            FileStream file = File.Open(Application.persistentDataPath + "/playerInfo.dat", FileMode.Open);
-
-            Data data = (Data) bf.Deserialize(file);
-            file.Close();
+            Data data;
+            using (FileStream file = File.Open(Application.persistentDataPath + "/playerInfo.dat", FileMode.Open))
+            {
+                data = (Data) bf.Deserialize(file);
+            }
 
             print(data.score);
             print(data.ID);

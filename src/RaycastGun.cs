@@ -24,8 +24,8 @@ public class RaycastGun : Weapon {
 
     public override void Fire(Vector2 direction, GameObject source) {
         base.Fire(direction, source);
-        // The ray starts half a unit below the muzzle, and both tracer end points add that half
-        // unit back.
+        // The ray starts half a unit below the muzzle, and a hit point adds that half unit back,
+        // so the tracer is the ray raised back to the muzzle.
         RaycastHit2D hit = Physics2D.Raycast((Vector2)origin.position + (Vector2.down / 2), direction, m_MaxRange, (int)m_BlockedBy);
         if (hit) {
             if (hit.transform.gameObject.GetComponent<Health>()) {
@@ -34,7 +34,7 @@ public class RaycastGun : Weapon {
             m_LineEnd = hit.point + Vector2.up/2;
         } else {
             // On a miss the tracer is drawn a fixed 10 units out, whatever m_MaxRange is.
-            m_LineEnd = (Vector2)origin.position + direction.normalized * 10 + Vector2.up/2;
+            m_LineEnd = (Vector2)origin.position + direction.normalized * 10;
         }
         m_LineStartTime = Time.time;
         m_LineActive = true;
