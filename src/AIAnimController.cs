@@ -33,7 +33,7 @@ public class AIAnimController : MonoBehaviour
         difference = (transform.position - posLastFrame) / Time.deltaTime;
         // speed is the squared velocity. 2 units/s gives 4, which is sent to the animator as 40.
         speed = difference.sqrMagnitude;
-        facing = (Vector3)aiAgent.transform.up;
+        facing = aiAgent.transform.up;
 
         UpdateAnimator();
 

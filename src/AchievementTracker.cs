@@ -54,13 +54,13 @@ public class AchievementTracker : MonoBehaviour
             if (m_TeleStringCounter >= m_RequiredAmount + 1)
             {
                 m_TeleStringUpgrade = true;
-                GameObject go = (GameObject)Instantiate(m_Popup, pos, Quaternion.identity);
+                GameObject go = Instantiate(m_Popup, pos, Quaternion.identity);
                 go.GetComponent<AchievementCounter>().Init("Dasher!");
                 SFX.instance.PlayFX(m_AchievementJingle, m_JingleVolume);
             }
             else if (m_TeleStringCounter >= 2)
             {
-                GameObject go = (GameObject)Instantiate(m_Counter, pos, Quaternion.identity);
+                GameObject go = Instantiate(m_Counter, pos, Quaternion.identity);
                 go.GetComponent<AchievementCounter>().Init("Dash Chain", (m_RequiredAmount +1) - m_TeleStringCounter);
             }
         }
@@ -73,7 +73,7 @@ public class AchievementTracker : MonoBehaviour
         // the second dash.
         if (m_TeleStringUpgrade == false && m_TeleStringCounter > 1)
         {
-            GameObject go = (GameObject)Instantiate(m_Cancel, pos, Quaternion.identity);
+            GameObject go = Instantiate(m_Cancel, pos, Quaternion.identity);
             go.GetComponent<AchievementCounter>().Init("Dash Chain Broken");
         }
         m_TeleStringCounter = 0;
@@ -91,7 +91,7 @@ public class AchievementTracker : MonoBehaviour
             if (m_BulletStringCounter >= 7)
             {
                 m_BulletStringUpgrade = true;
-                GameObject go = (GameObject)Instantiate(m_Popup, pos, Quaternion.identity);
+                GameObject go = Instantiate(m_Popup, pos, Quaternion.identity);
                 go.GetComponent<AchievementCounter>().Init("Eager!");
                 SFX.instance.PlayFX(m_AchievementJingle, m_JingleVolume);
                 foreach(SpriteRenderer thing in m_BulletsToSwitch)
@@ -101,7 +101,7 @@ public class AchievementTracker : MonoBehaviour
             }
             else if (m_BulletStringCounter >= 1)
             {
-                GameObject go = (GameObject)Instantiate(m_Counter, pos, Quaternion.identity);
+                GameObject go = Instantiate(m_Counter, pos, Quaternion.identity);
                 go.GetComponent<AchievementCounter>().Init("All or nothing", 7 - m_BulletStringCounter);
             }
         }
@@ -111,7 +111,7 @@ public class AchievementTracker : MonoBehaviour
     {
         if (m_BulletStringUpgrade == false && m_BulletStringCounter > 0)
         {
-            GameObject go = (GameObject)Instantiate(m_Cancel, pos, Quaternion.identity);
+            GameObject go = Instantiate(m_Cancel, pos, Quaternion.identity);
             go.GetComponent<AchievementCounter>().Init(cancelReason);
         }
         m_BulletStringCounter = 0;
@@ -147,13 +147,13 @@ public class AchievementTracker : MonoBehaviour
             if (counter >= m_RequiredAmount)
             {
                 upgradeBool = true;
-                GameObject go = (GameObject)Instantiate(m_Popup, pos, Quaternion.identity);
+                GameObject go = Instantiate(m_Popup, pos, Quaternion.identity);
                 go.GetComponent<AchievementCounter>().Init(achievedString);
                 SFX.instance.PlayFX(m_AchievementJingle, m_JingleVolume);
             }
             else
             {
-                GameObject go = (GameObject)Instantiate(m_Counter, pos, Quaternion.identity);
+                GameObject go = Instantiate(m_Counter, pos, Quaternion.identity);
                 go.GetComponent<AchievementCounter>().Init(counterString, m_RequiredAmount - counter);
             }
         }

@@ -26,7 +26,7 @@ public class RaycastGun : Weapon {
         base.Fire(direction, source);
         // The ray starts half a unit below the muzzle, and a hit point adds that half unit back,
         // so the tracer is the ray raised back to the muzzle.
-        RaycastHit2D hit = Physics2D.Raycast((Vector2)origin.position + (Vector2.down / 2), direction, m_MaxRange, (int)m_BlockedBy);
+        RaycastHit2D hit = Physics2D.Raycast((Vector2)origin.position + (Vector2.down / 2), direction, m_MaxRange, m_BlockedBy);
         if (hit) {
             if (hit.transform.gameObject.GetComponent<Health>()) {
                 hit.transform.gameObject.GetComponent<Health>().ChangeHealth(-1, direction);

@@ -119,7 +119,7 @@ public class Score : MonoBehaviour
         }
 
         // Each chain link adds 10% to the bonus, so chain 5 scales it by 1.5.
-        float newMultiplier = m_Multiplier + multiplierBonus * (1.0f + (float)m_Chain / 10.0f);
+        float newMultiplier = m_Multiplier + multiplierBonus * (1.0f + m_Chain / 10.0f);
 
         if (Mathf.Floor(m_Multiplier) < Mathf.Floor(newMultiplier))
         {
