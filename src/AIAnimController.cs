@@ -15,7 +15,7 @@ public class AIAnimController : MonoBehaviour
     Animator anim;
 
     Vector3 posLastFrame;
-    Vector3 difference;
+    Vector3 velocity;
 
     Vector3 facing;
     float speed;
@@ -30,9 +30,9 @@ public class AIAnimController : MonoBehaviour
     {
         // Moves onto the agent first, so this frame's movement counts in the velocity.
         transform.position = aiAgent.transform.position;
-        difference = (transform.position - posLastFrame) / Time.deltaTime;
+        velocity = (transform.position - posLastFrame) / Time.deltaTime;
         // speed is the squared velocity. 2 units/s gives 4, which is sent to the animator as 40.
-        speed = difference.sqrMagnitude;
+        speed = velocity.sqrMagnitude;
         facing = aiAgent.transform.up;
 
         UpdateAnimator();

@@ -94,9 +94,9 @@ public class AchievementTracker : MonoBehaviour
                 GameObject go = Instantiate(m_Popup, pos, Quaternion.identity);
                 go.GetComponent<AchievementCounter>().Init("Eager!");
                 SFX.instance.PlayFX(m_AchievementJingle, m_JingleVolume);
-                foreach(SpriteRenderer thing in m_BulletsToSwitch)
+                foreach(SpriteRenderer bulletIcon in m_BulletsToSwitch)
                 {
-                    thing.sprite = m_NewBulletIcon;
+                    bulletIcon.sprite = m_NewBulletIcon;
                 }
             }
             else if (m_BulletStringCounter >= 1)
@@ -119,19 +119,19 @@ public class AchievementTracker : MonoBehaviour
         m_TrackBulletString = false;
     }
 
-    public void SetBulletTracking(bool i)
+    public void SetBulletTracking(bool track)
     {
-        m_TrackBulletString = i;
+        m_TrackBulletString = track;
     }
 
     public void AddPenetration(Vector3 pos)
     {
-        AddThing(ref m_PenetrateUpgrade, ref m_PenetrateCounter, pos, "Penetration!", "Penetrator!");
+        AddUpgradeProgress(ref m_PenetrateUpgrade, ref m_PenetrateCounter, pos, "Penetration!", "Penetrator!");
     }
 
     public void AddTrample(Vector3 pos)
     {
-        AddThing(ref m_TrampleUpgrade, ref m_TrampleCounter, pos, "Trampled!", "Trampler!");
+        AddUpgradeProgress(ref m_TrampleUpgrade, ref m_TrampleCounter, pos, "Trampled!", "Trampler!");
     }
 
     /// <summary>
@@ -139,7 +139,7 @@ public class AchievementTracker : MonoBehaviour
     /// 4, the fourth hit completes it and the first hit shows 3 left. Once the flag is set, further
     /// calls do nothing.
     /// </summary>
-    public void AddThing(ref bool upgradeBool, ref int counter, Vector3 pos, string counterString, string achievedString)
+    public void AddUpgradeProgress(ref bool upgradeBool, ref int counter, Vector3 pos, string counterString, string achievedString)
     {
         if (upgradeBool == false)
         {

@@ -50,9 +50,9 @@ public class AnimController : MonoBehaviour
     /// <summary>
     /// Movement passes squared velocity here, so "speed" is a squared value.
     /// </summary>
-    public void SetSpeed(float i)
+    public void SetSpeed(float newSpeed)
     {
-        speed = i;
+        speed = newSpeed;
         UpdateAnimator();
     }
 }

@@ -16,7 +16,7 @@ public class GameOver : MonoBehaviour
 
     Vector3 m_EndCamPosition;
     float ratio;
-    float ratio2;
+    float pullOutRatio;
 
     public bool IsGameOver => m_Triggered;
 
@@ -43,9 +43,9 @@ public class GameOver : MonoBehaviour
             // m_SlowDownTime.
             ratio = Mathf.InverseLerp(m_TimeTriggered + m_SlowDownTime, m_TimeTriggered, Time.unscaledTime);
             
-            // ratio2 goes from 0 to 1 over the next 2 × m_SlowDownTime. E.g. a 1 s slowdown runs
-            // it from 1 s to 3 s.
-            ratio2 = Mathf.InverseLerp(m_TimeTriggered + m_SlowDownTime, m_TimeTriggered + m_SlowDownTime * 3f, Time.unscaledTime);
+            // pullOutRatio goes from 0 to 1 over the next 2 × m_SlowDownTime. E.g. a 1 s slowdown
+            // runs it from 1 s to 3 s.
+            pullOutRatio = Mathf.InverseLerp(m_TimeTriggered + m_SlowDownTime, m_TimeTriggered + m_SlowDownTime * 3f, Time.unscaledTime);
 
             if (!m_MusicTriggered)
             {
@@ -60,14 +60,14 @@ public class GameOver : MonoBehaviour
                 GameManager.instance.Music.SetNewClip(m_EndMusic);
             }
 
-            if (ratio2 > 0 )
+            if (pullOutRatio > 0 )
             {
                 m_RestartButton.SetActive(true);
             }
 
             // This runs once. Init also receives true when no username is stored, not only on a
             // new best.
-            if (ratio2 == 1 && !m_HighScoreChecked)
+            if (pullOutRatio == 1 && !m_HighScoreChecked)
             {
                 m_HighScoreChecked = true;
                 
@@ -77,9 +77,9 @@ public class GameOver : MonoBehaviour
                 GameManager.instance.Dreamlo.Init(m_NewHighScore);
             }
 
-            CameraFollow.instance.transform.position = Vector3.Lerp(m_EndCamPosition, GameManager.instance.Centre, ratio2);
+            CameraFollow.instance.transform.position = Vector3.Lerp(m_EndCamPosition, GameManager.instance.Centre, pullOutRatio);
             // Zooms out from 5.625 to 11.25, doubling the view.
-            CameraFollow.instance.cameraComponent.orthographicSize = Mathf.Lerp(5.625f, 11.25f, ratio2);
+            CameraFollow.instance.cameraComponent.orthographicSize = Mathf.Lerp(5.625f, 11.25f, pullOutRatio);
         }
     }
 

@@ -50,9 +50,9 @@ public class Health : MonoBehaviour
         }
 
         // The hurt effect is turned -90° so its up axis faces along the damage direction.
-        float temp = Mathf.Atan2(damageDirection.y, damageDirection.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(damageDirection.y, damageDirection.x) * Mathf.Rad2Deg;
 
-        Instantiate(m_HurtSpawn,transform.position, Quaternion.Euler(0f,0f,temp - 90));
+        Instantiate(m_HurtSpawn,transform.position, Quaternion.Euler(0f,0f,angle - 90));
     }
 
     public void ChangeHealth(float difference, Vector2 damageDirection, int multiplier)
@@ -69,9 +69,9 @@ public class Health : MonoBehaviour
             Die(damageDirection, multiplier, 10);
         }
 
-        float temp = Mathf.Atan2(damageDirection.y, damageDirection.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(damageDirection.y, damageDirection.x) * Mathf.Rad2Deg;
 
-        Instantiate(m_HurtSpawn,transform.position, Quaternion.Euler(0f,0f,temp - 90));
+        Instantiate(m_HurtSpawn,transform.position, Quaternion.Euler(0f,0f,angle - 90));
     }
     
     public void ChangeHealth(float difference, Vector2 damageDirection, int multiplier, int mutliKill)
@@ -88,15 +88,15 @@ public class Health : MonoBehaviour
             Die(damageDirection, multiplier, mutliKill);
         }
 
-        float temp = Mathf.Atan2(damageDirection.y, damageDirection.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(damageDirection.y, damageDirection.x) * Mathf.Rad2Deg;
 
-        Instantiate(m_HurtSpawn,transform.position, Quaternion.Euler(0f,0f,temp - 90));
+        Instantiate(m_HurtSpawn,transform.position, Quaternion.Euler(0f,0f,angle - 90));
     }
 
 
     protected virtual void Die(Vector2 damageDirection, int multiplier, int mutliKill)
     {
-        float temp = Mathf.Atan2(damageDirection.y, damageDirection.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(damageDirection.y, damageDirection.x) * Mathf.Rad2Deg;
 
         // The +1 makes m_MaxSplatters inclusive for the integer Range.
         int randomNumber = Random.Range(m_MinSplatters, m_MaxSplatters + 1);
@@ -117,7 +117,7 @@ public class Health : MonoBehaviour
                     if (Physics2D.OverlapBox(spawnPos, Vector2.one * 0.5f, 0, m_Walls) == false)
                     {
                         Instantiate(m_PossibleBloodSplatters[Random.Range(0, m_PossibleBloodSplatters.Length)],
-                            spawnPos, Quaternion.Euler(0f, 0f, temp - 90));
+                            spawnPos, Quaternion.Euler(0f, 0f, angle - 90));
                         splatterCount += 1;
                     }
                 }
@@ -128,7 +128,7 @@ public class Health : MonoBehaviour
             if (splatterCount == 0 && m_PossibleBloodSplatters.Length > 0)
             {
                 Instantiate(m_PossibleBloodSplatters[Random.Range(0, m_PossibleBloodSplatters.Length)],
-                    transform.position, Quaternion.Euler(0f, 0f, temp - 90));
+                    transform.position, Quaternion.Euler(0f, 0f, angle - 90));
             }
 
             foreach (var spawn in m_PossibleSpawns)

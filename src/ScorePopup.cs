@@ -35,9 +35,9 @@ public class ScorePopup : MonoBehaviour
         m_Text.text = score.ToString();
     }
 
-    public void Init(long score, string extraStuff)
+    public void Init(long score, string suffix)
     {
-        // extraStuff is appended directly, with no separator.
-        m_Text.text = score.ToString() + extraStuff;
+        // suffix is appended directly, with no separator.
+        m_Text.text = score.ToString() + suffix;
     }
 }

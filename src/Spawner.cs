@@ -51,10 +51,10 @@ public class Spawner : MonoBehaviour
         {
             m_TimeLastSpawned = Time.timeSinceLevelLoad;
 
-            float testFloat = GameManager.instance.ScoreScript.CurrentScore / m_ScoreUnit;
+            float scoreRatio = GameManager.instance.ScoreScript.CurrentScore / m_ScoreUnit;
             // Inverse triangular number: value n satisfies n(n+1)/2 = score / m_ScoreUnit. A ratio
             // of 6 gives (7-1)/2 = 3, so 6 enemies. Score 0 gives 3.
-            float value = (Mathf.Sqrt(8.0f * testFloat + 1.0f) - 1.0f) / 2.0f;
+            float value = (Mathf.Sqrt(8.0f * scoreRatio + 1.0f) - 1.0f) / 2.0f;
             m_EnemiesPerSpawn = 3 + Mathf.RoundToInt(value);
 
             for (int i = 0; i < m_EnemiesPerSpawn; i++)
